@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using ProtoBuf;
+using Components.Entities;
+namespace Components.Entities
+{
+    [ProtoContract]
+    public class MonsterInMapData
+    {
+        [ProtoMember(1)]
+        public List<Monster> MonsterList { get; set; }
+        [ProtoMember(2)]
+        public List<Items> MonsterItemList { get; set; }
+    }
+}
