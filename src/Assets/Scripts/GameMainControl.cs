@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
@@ -585,6 +584,7 @@ public partial class GameMainControl : MonoBehaviour
     {
         EndFight();
         isDigEnd = false;
+        DigMineral();
     }
 
     public void EndDigMineral()

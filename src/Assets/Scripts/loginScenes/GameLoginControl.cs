@@ -98,6 +98,11 @@ namespace Mir2dClient.Logic
             lblSystemMessage = GameObject.Find("lblSystemMessage").GetComponent<Text>();
 
             SocketClient = Resources.Load("SocketClient") as GameObject;
+            if (!IsCreateGame)
+            {
+                clone = Instantiate(SocketClient);
+                IsCreateGame = true;
+            }
 
             AppConst.IsPhoneClient = true;
             if (AppConst.IsPhoneClient)

@@ -1,5 +1,4 @@
 using SimpleFramework;
-using SimpleFramework.Event;
 using Components.Entities;
 using UnityEngine;
 using UnityEngine.Events;
@@ -10,7 +9,6 @@ using System;
 using SimpleFramework.Manager;
 using UnityEngine.EventSystems;
 using System.Linq;
-using UnityStandardAssets.ImageEffects;
 
 public partial class GameMainControl : MonoBehaviour
 {
@@ -992,6 +990,7 @@ public partial class GameMainControl : MonoBehaviour
             speak.SpeakContent = "<color=yellow>" + "【" + GameSettings.humData.sChrName + "】：" + txtSpeack.text.Trim() + "</color>";
 
             Game.SendMessage(Operations.SpeakBroadCast(speak));
+            lastSpeakTime = DateTime.Now;
 
 
             txtSpeack.text = string.Empty;

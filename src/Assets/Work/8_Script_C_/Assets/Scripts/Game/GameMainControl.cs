@@ -1,6 +1,4 @@
-using Components.Collections;
 using Components.Entities;
-using Components.Utilities;
 using SimpleFramework.Manager;
 using System;
 using System.Collections.Generic;

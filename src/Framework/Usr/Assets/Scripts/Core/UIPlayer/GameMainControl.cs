@@ -6,9 +6,7 @@ using Components.Enumerations;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using NewProjectClient;
 using SimpleFramework;
-using SimpleFramework.Manager.ResourceManager;
 
 /// <summary>
 /// 游戏主菜单处理类
@@ -91,7 +89,7 @@ public partial class GameMainControl : MonoBehaviour
             {
                 if (AppConst.IsPhoneClient)
                 {
-                    if (GameSettings.humData.btJob == (int) JobTypeEnums.Warr)
+                    if (GameSettings.humData.btJob == (int) JobTypeEnums.Warrior)
                     {
                         if (GameSettings.humData.btSex)
                         {
@@ -144,7 +142,7 @@ public partial class GameMainControl : MonoBehaviour
     {
         switch (job)
         {
-            case JobTypeEnums.Warr:
+            case JobTypeEnums.Warrior:
                 if (isOther)
                 {
                     lblOtherDC.text = "攻击：" + ablility.DC + "-" + ablility.MaxDc;
