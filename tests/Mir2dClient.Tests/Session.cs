@@ -1,0 +1,92 @@
+// Test helper: the server stand-in in-process, the player host's scenes on the engine stand-in, and waits.
+extern alias server;
+using System;
+using System.IO;
+using System.Linq;
+using server::M2PhotonServer;
+using Mir2dClient.Logic;
+using Mir2dPlayer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Mir2dClient.Tests
+{
+    public sealed class Session : IDisposable
+    {
+        public readonly GameServer Server = new GameServer();
+        public readonly Player Player;
+
+        /// <summary>
+        /// Starts the server, loads the login scene and waits for the version check.
+        /// </summary>
+        public Session()
+        {
+            Server.Start();
+            Environment.SetEnvironmentVariable("M2_SERVER", "127.0.0.1:" + Server.Port);
+            Host.Reset();
+            Host.Output = line => { };
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "Mir2dTests", Guid.NewGuid().ToString());
+            GameLoginControl.IsCreateGame = false;
+            Game.isConnected = false;
+            Game.hasReConnected = false;
+            EventDispatcher.Instance().OnTick();
+            Player = new Player();
+            Player.LoadScene(0);
+            Until(() => Game.isConnected);
+            Frames(0.5f);
+        }
+
+        public World World
+        {
+            get { return Server.World; }
+        }
+
+        /// <summary>
+        /// Enters the main scene with a new level-1 warrior and waits for its figures.
+        /// </summary>
+        public server::Components.Entities.HumData Play(string name)
+        {
+            Do("play " + name);
+            Until(() => Text("lblLevel") != string.Empty && Text("lblBroadCastMessage") != string.Empty);
+            return World.FindHum(name);
+        }
+
+        public void Do(params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                Player.Execute(command);
+            }
+        }
+
+        public void Until(Func<bool> done, float seconds = 10)
+        {
+            Assert.True(Player.RunUntil(done, seconds), "timed out");
+        }
+
+        /// <summary>
+        /// Runs frames for that many real seconds.
+        /// </summary>
+        public void Frames(float seconds)
+        {
+            Player.RunUntil(() => false, seconds);
+        }
+
+        public static string Text(string path)
+        {
+            GameObject found = Player.Resolve(path);
+            Text text = found == null ? null : found.GetComponents<Text>().FirstOrDefault();
+            return text == null ? string.Empty : text.text;
+        }
+
+        public void Dispose()
+        {
+            Time.timeScale = 1;
+            Game.peer.Disconnect();
+            Server.Stop();
+        }
+    }
+}
