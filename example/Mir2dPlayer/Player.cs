@@ -85,12 +85,13 @@ namespace Mir2dPlayer
         }
 
         /// <summary>
-        /// An object by name, or by a path through children ("PanelSaleItemList/0/btnBuy"); null when absent.
+        /// An object by name (the scene holds every object the code looks for), or by a path through children
+        /// ("PanelSaleItemList/0/btnBuy"); null when a child is absent.
         /// </summary>
         public static GameObject Resolve(string path)
         {
             string[] names = path.Split('/');
-            GameObject found = Host.SceneObjects().FirstOrDefault(o => o.name == names[0]);
+            GameObject found = GameObject.Find(names[0]);
             foreach (string name in names.Skip(1))
             {
                 found = found == null ? null : found.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == name);

@@ -145,7 +145,7 @@ namespace Mir2dClient.Tests
                 s.Do("call ReturnHumList");
                 s.Until(() => Host.Lines.Contains("LoadLevel: 1"));
                 s.Frames(0.1f);
-                Assert.Null(Player.Resolve("GameLogic"));
+                Assert.DoesNotContain(Host.SceneObjects(), o => o.name == "GameLogic");
             }
         }
 

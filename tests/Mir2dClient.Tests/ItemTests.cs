@@ -332,7 +332,6 @@ namespace Mir2dClient.Tests
                 Pick(s, "PanelPackageItemList", "金项链");
                 s.Do("click btnPowerEquipItem");
                 Assert.True(Shown("PowerEquipPanel"));
-                GameObject.Find("ddlPower"); // the scene's dropdown: the stand-in makes it at its first look-up
                 s.Do("choose ddlPower 2", "click btnPowerWeapone", "click ConfirmTips");
                 s.Until(() => Session.Text("lblPowerEquipMessage") == "强化成功！");
                 Assert.Equal(1, necklace.MAC);

@@ -415,13 +415,13 @@ public partial class GameMainControl : MonoBehaviour
                 if (imgIcon != null)
                 {
                     Sprite spItem = null;
-                    if (temHumItems.Items.Source >= 585)
+                    if (item.Items.Source >= 585)
                     {
-                        spItem = GetSpriteResources("Items" + temHumItems.Items.Source, "Items" + temHumItems.Items.Source);
+                        spItem = GetSpriteResources("Items" + item.Items.Source, "Items" + item.Items.Source);
                     }
                     else
                     {
-                        spItem = GetSpriteResources(string.Empty + temHumItems.Items.Source, "Items");
+                        spItem = GetSpriteResources(string.Empty + item.Items.Source, "Items");
                     }
                     imgIcon.sprite = spItem;
                     RectTransform rt = GameObject.Find("ImgConfirmItem").GetComponent<RectTransform>();
