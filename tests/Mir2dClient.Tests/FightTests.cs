@@ -84,7 +84,7 @@ namespace Mir2dClient.Tests
                 s.Play("小明");
                 s.Do("click btnScene1");
                 Assert.Equal("今天战斗次数已经用完！", Session.Text("lblSystemMessage"));
-                Assert.False(GameObject.Find("btnStartFight").activeSelf);
+                Assert.False(Session.Active("btnStartFight"));
 
                 s.Do("click btnAutoFight");
                 Assert.Equal("今天战斗次数用完，请晚上12点后再离线挂机！", Session.Text("lblSettingsMessage"));
@@ -110,7 +110,7 @@ namespace Mir2dClient.Tests
                 Assert.Equal("进入通天塔.....", Session.Text("lblSystemMessage"));
                 s.Until(() => Fight.StartsWith("小明 遇到了 沃玛教主"));
                 s.Until(() => Session.Text("lblSystemMessage") == "通天塔战斗已经失败！");
-                Assert.False(GameObject.Find("btnTowerFight").activeSelf);
+                Assert.False(Session.Active("btnTowerFight"));
                 Assert.Equal(string.Empty, Fight);
             }
         }

@@ -37,11 +37,6 @@ namespace Mir2dClient.Tests
             }
         }
 
-        private static bool Shown(string name)
-        {
-            return GameObject.Find(name).activeSelf;
-        }
-
         [Fact]
         public void PackageItemIsDescribedUsedWornAndTakenOff()
         {
@@ -50,7 +45,7 @@ namespace Mir2dClient.Tests
                 var h = s.Play("Pack");
                 s.Do("click btnPackage");
                 Pick(s, "PanelPackageItemList", "金创药(小量)");
-                Assert.True(Shown("PanelItemDesc"));
+                Assert.True(Session.Active("PanelItemDesc"));
                 Assert.Contains("金创药(小量)", Session.Text("lblItemName"));
                 Assert.Contains("物品类型：药品", Session.Text("lblItemName"));
                 s.Do("click btnDressOnItem");
@@ -113,7 +108,7 @@ namespace Mir2dClient.Tests
                 s.Until(() => Has(s, h.nIdx, "木剑", -1) == 1);
 
                 s.Do("click btnOpenStore");
-                Assert.True(Shown("PanelStore"));
+                Assert.True(Session.Active("PanelStore"));
                 Pick(s, "PanelStoreItemList", "木剑");
                 Assert.Equal("取出", Session.Text("btnDressOnItem"));
                 s.Do("click btnDressOnItem");
@@ -162,7 +157,7 @@ namespace Mir2dClient.Tests
                 s.Do("click btnPackage");
                 Pick(s, "PanelPackageItemList", "木剑");
                 s.Do("click btnSellOutItem");
-                Assert.True(Shown("ConfirmTips"));
+                Assert.True(Session.Active("ConfirmTips"));
                 s.Do("click ConfirmTips");
                 s.Until(() => Has(s, h.nIdx, "木剑") == 0);
                 Assert.Equal(200000 + 100, h.nGold);
@@ -243,7 +238,7 @@ namespace Mir2dClient.Tests
                 s.Do("click btnMakeWeapone");
                 // ShowConfirmFrm draws temHumItems' icon: null here, as no item description was opened before
                 Assert.DoesNotContain(Host.Lines, l => l.StartsWith("Exception"));
-                Assert.True(Shown("ConfirmTips"));
+                Assert.True(Session.Active("ConfirmTips"));
                 s.Do("click ConfirmTips");
                 s.Until(() => Session.Text("lblMineralMessage") == "少侠，你的武器已经锻造完毕，请收下。");
                 Assert.Equal(1, sword.MakeCount);
@@ -304,7 +299,7 @@ namespace Mir2dClient.Tests
                 s.Do("click btnPackage");
                 Pick(s, "PanelPackageItemList", "匕首");
                 s.Do("click btnChangeLuckItem");
-                Assert.True(Shown("PanelChangeLuckItem"));
+                Assert.True(Session.Active("PanelChangeLuckItem"));
                 s.Do("call ChangeItemLuckToNewItem");
                 s.Do("click ConfirmTips");
                 s.Until(() => Session.Text("lblItemLuckAlertMessage") == "传承成功！");
@@ -317,7 +312,7 @@ namespace Mir2dClient.Tests
                 s.Until(() => Session.Text("lblDiamondNum") == "49");
                 s.Do("call ChangeItemLuckToNewItem");
                 Assert.Equal("传承需要50元宝", Session.Text("lblItemLuckAlertMessage"));
-                Assert.False(Shown("ConfirmTips"));
+                Assert.False(Session.Active("ConfirmTips"));
             }
         }
 
@@ -331,7 +326,7 @@ namespace Mir2dClient.Tests
                 s.Do("click btnPackage");
                 Pick(s, "PanelPackageItemList", "金项链");
                 s.Do("click btnPowerEquipItem");
-                Assert.True(Shown("PowerEquipPanel"));
+                Assert.True(Session.Active("PowerEquipPanel"));
                 s.Do("choose ddlPower 2", "click btnPowerWeapone", "click ConfirmTips");
                 s.Until(() => Session.Text("lblPowerEquipMessage") == "强化成功！");
                 Assert.Equal(1, necklace.MAC);

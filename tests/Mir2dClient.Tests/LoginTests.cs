@@ -27,8 +27,8 @@ namespace Mir2dClient.Tests
                 s.Until(() => GameSettings.outMsg == "创建用户成功");
 
                 s.Do("type userName alice", "type userPwd wrong", "click loginSubmit");
-                Assert.False(GameObject.Find("loginSubmit").activeSelf);
-                s.Until(() => GameObject.Find("loginSubmit").activeSelf);
+                Assert.False(Session.Active("loginSubmit"));
+                s.Until(() => Session.Active("loginSubmit"));
 
                 s.Do("type userPwd pw1", "click loginSubmit");
                 s.Until(() => Host.Lines.Contains("LoadLevel: GameSelCharactorPhone"));
@@ -72,7 +72,7 @@ namespace Mir2dClient.Tests
             using (Session s = new Session())
             {
                 s.Do("click btnchangePwd");
-                Assert.True(GameObject.Find("changePwd").activeSelf);
+                Assert.True(Session.Active("changePwd"));
                 s.Do("type txtCUserName test", "type txtCUserPwd new1", "type txtCUserConfirmPwd new1", "click btnCUserSubmit");
                 s.Until(() => Session.Text("lblChangeCreateMessage") == "密码更新成功");
                 Assert.Equal("new1", s.World.Users.Single(u => u.Uemail == "test").Upwd);
@@ -122,7 +122,7 @@ namespace Mir2dClient.Tests
                 Assert.Equal("账号密码不能为空", GameSettings.outMsg);
                 s.Do("type userName ", "type userPwd 123456", "click loginSubmit");
                 Assert.Equal("账号密码不能为空", GameSettings.outMsg);
-                Assert.True(GameObject.Find("loginSubmit").activeSelf);
+                Assert.True(Session.Active("loginSubmit"));
 
                 s.Player.LoadScene(0);
                 s.Frames(0.1f);

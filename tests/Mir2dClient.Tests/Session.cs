@@ -82,6 +82,16 @@ namespace Mir2dClient.Tests
             return text == null ? string.Empty : text.text;
         }
 
+        public static bool Active(string path)
+        {
+            return Player.Resolve(path).activeSelf;
+        }
+
+        public static int Rows(string list)
+        {
+            return Player.Resolve(list).transform.childCount;
+        }
+
         public void Dispose()
         {
             Time.timeScale = 1;

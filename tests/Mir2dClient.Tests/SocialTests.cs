@@ -13,17 +13,6 @@ namespace Mir2dClient.Tests
 {
     public class SocialTests
     {
-        private static bool Active(string path)
-        {
-            return Player.Resolve(path).activeSelf;
-        }
-
-        private static int Rows(string list)
-        {
-            GameObject found = Player.Resolve(list);
-            return found == null ? 0 : found.transform.Cast<Transform>().Count();
-        }
-
         /// <summary>Puts one of the kind up for sale by that character in the server world.</summary>
         private static void PutUp(World w, HumData hum, string kind, int hoursAgo = 0)
         {
@@ -38,7 +27,7 @@ namespace Mir2dClient.Tests
             {
                 s.Play("Hero");
                 s.Do("click btnTopLevel");
-                s.Until(() => Rows("PanelTopLevelItemList") == 3);
+                s.Until(() => Session.Rows("PanelTopLevelItemList") == 3);
                 Assert.Equal("法神小雪 VIP 0", Session.Text("PanelTopLevelItemList/JJCItem(Clone)/HumName"));
                 Assert.Equal("等级：30", Session.Text("PanelTopLevelItemList/JJCItem(Clone)/HumPKPoint"));
 
@@ -61,7 +50,7 @@ namespace Mir2dClient.Tests
                 HumData hum = s.Play("Hero");
                 Time.timeScale = 50;
                 s.Do("click btnJJC");
-                s.Until(() => Rows("PanelJJCItemList") == 3);
+                s.Until(() => Session.Rows("PanelJJCItemList") == 3);
                 Assert.Equal("荣誉值：120", Session.Text("PanelJJCItemList/JJCItem(Clone)/HumPKPoint"));
 
                 s.Do("click PanelJJCItemList/JJCItem(Clone)/btnPK");
@@ -78,11 +67,11 @@ namespace Mir2dClient.Tests
                 s.World.GetHum("Hero").JjcFightCount = 10;
                 s.Play("Hero");
                 s.Do("click btnJJC");
-                s.Until(() => Rows("PanelJJCItemList") == 3);
+                s.Until(() => Session.Rows("PanelJJCItemList") == 3);
 
                 s.Do("click PanelJJCItemList/JJCItem(Clone)/btnPK");
                 Assert.Contains("今日竞技场次数已经用完", Session.Text("lblBroadCastMessage"));
-                Assert.True(Active("PanelJJCList"));
+                Assert.True(Session.Active("PanelJJCList"));
                 s.Frames(0.5f);
                 Assert.Equal(string.Empty, Session.Text("lblFightMessage"));
             }
@@ -143,12 +132,12 @@ namespace Mir2dClient.Tests
                 PutUp(s.World, s.World.FindHum(World.WizardName), "匕首");
                 s.Play("Hero");
                 s.Do("click btnPaimai");
-                s.Until(() => Rows("PanelSaleItemList") == 2);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 2);
                 Assert.Equal("金项链", Session.Text("PanelSaleItemList/1/ItemName"));
                 Assert.Equal("卖家：道尊青云", Session.Text("PanelSaleItemList/1/ItemSaler"));
 
                 s.Do("click Sale/btnWeaponType");
-                s.Until(() => Rows("PanelSaleItemList") == 1);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 1);
                 Assert.Equal("匕首", Session.Text("PanelSaleItemList/0/ItemName"));
             }
         }
@@ -164,14 +153,14 @@ namespace Mir2dClient.Tests
                 }
                 s.Play("Hero");
                 s.Do("click btnPaimai");
-                s.Until(() => Rows("PanelSaleItemList") == 10);
-                Assert.True(Active("btnNext"));
-                Assert.False(Active("btnLast"));
+                s.Until(() => Session.Rows("PanelSaleItemList") == 10);
+                Assert.True(Session.Active("btnNext"));
+                Assert.False(Session.Active("btnLast"));
 
                 s.Do("click btnNext");
-                s.Until(() => Rows("PanelSaleItemList") == 6);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 6);
                 Assert.Equal("金项链", Session.Text("PanelSaleItemList/5/ItemName"));
-                Assert.True(Active("btnLast"));
+                Assert.True(Session.Active("btnLast"));
             }
         }
 
@@ -182,9 +171,9 @@ namespace Mir2dClient.Tests
             {
                 HumData hum = s.Play("Hero");
                 s.Do("click btnPackage");
-                s.Until(() => Rows("PanelPackageItemList") > 0);
+                s.Until(() => Session.Rows("PanelPackageItemList") > 0);
                 s.Do("click GridItem(Clone)", "click btnShowPutItemInSale");
-                Assert.True(Active("PanelPutItemInSale"));
+                Assert.True(Session.Active("PanelPutItemInSale"));
 
                 s.Do("type txtItemInSaleNum 2", "type txtItemInSalePrice 7", "click btnPutItemInSale");
                 s.Until(() => Session.Text("PanelSaleItemList/0/ItemName") == "金创药(小量)");
@@ -204,7 +193,7 @@ namespace Mir2dClient.Tests
                 hum.nGameDiamond = 0;
                 s.Play("Hero");
                 s.Do("click btnPackage");
-                s.Until(() => Rows("PanelPackageItemList") > 0);
+                s.Until(() => Session.Rows("PanelPackageItemList") > 0);
                 s.Do("click GridItem(Clone)", "click btnShowPutItemInSale");
 
                 s.Do("type txtItemInSaleNum 0", "type txtItemInSalePrice 7", "click btnPutItemInSale");
@@ -233,9 +222,9 @@ namespace Mir2dClient.Tests
                 HumData taoist = s.World.FindHum(World.TaoistName);
                 int taoistDiamonds = taoist.nGameDiamond;
                 s.Do("click btnPaimai");
-                s.Until(() => Rows("PanelSaleItemList") == 1);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 1);
                 s.Do("click PanelSaleItemList/0/btnBuy");
-                Assert.True(Active("ConfirmTips"));
+                Assert.True(Session.Active("ConfirmTips"));
 
                 s.Do("click ConfirmTips");
                 s.Until(() => s.World.Sales.Count == 0);
@@ -253,7 +242,7 @@ namespace Mir2dClient.Tests
                 s.World.GetHum("Hero").nGameDiamond = 19;
                 s.Play("Hero");
                 s.Do("click btnPaimai");
-                s.Until(() => Rows("PanelSaleItemList") == 1);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 1);
                 s.Do("click PanelSaleItemList/0/btnBuy", "click ConfirmTips");
                 Assert.Equal("你的元宝不足", Session.Text("lblItemAlertMessage"));
                 s.Frames(0.3f);
@@ -270,7 +259,7 @@ namespace Mir2dClient.Tests
                 PutUp(s.World, hum, "匕首", 25);
                 s.Play("Hero");
                 s.Do("click btnPaimai");
-                s.Until(() => Rows("PanelSaleItemList") == 2);
+                s.Until(() => Session.Rows("PanelSaleItemList") == 2);
                 Assert.Equal("撤下", Session.Text("PanelSaleItemList/0/btnBuy"));
 
                 s.Do("click PanelSaleItemList/0/btnBuy");
