@@ -86,7 +86,7 @@ namespace Mir2dPlayer
 
         /// <summary>
         /// An object by name (the scene holds every object the code looks for), or by a path through children
-        /// ("PanelSaleItemList/0/btnBuy"); null when a child is absent.
+        /// ("PanelSaleItemList/0/btnBuy"; a number that names no child is the child's place); null when a child is absent.
         /// </summary>
         public static GameObject Resolve(string path)
         {
@@ -94,7 +94,13 @@ namespace Mir2dPlayer
             GameObject found = GameObject.Find(names[0]);
             foreach (string name in names.Skip(1))
             {
-                found = found == null ? null : found.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == name);
+                GameObject[] children = found == null ? new GameObject[0] : found.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+                int place;
+                found = children.FirstOrDefault(o => o.name == name);
+                if (found == null && int.TryParse(name, out place) && place < children.Length)
+                {
+                    found = children[place];
+                }
             }
             return found;
         }
