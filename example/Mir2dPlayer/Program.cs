@@ -11,6 +11,11 @@ namespace Mir2dPlayer
     {
         public static void Main()
         {
+            // the client's own server addresses are never dialled: without M2_SERVER it plays on this machine
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("M2_SERVER")))
+            {
+                Environment.SetEnvironmentVariable("M2_SERVER", "127.0.0.1:5055");
+            }
             Player player = new Player();
             player.LoadScene(0);
             BlockingCollection<string> lines = new BlockingCollection<string>();
