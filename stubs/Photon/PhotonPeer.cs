@@ -59,11 +59,7 @@ namespace ExitGames.Client.Photon
 
         public object this[byte parameterCode]
         {
-            get
-            {
-                object value;
-                return Parameters != null && Parameters.TryGetValue(parameterCode, out value) ? value : null;
-            }
+            get { return EventData.Find(Parameters, parameterCode); }
         }
     }
 
@@ -74,11 +70,14 @@ namespace ExitGames.Client.Photon
 
         public object this[byte key]
         {
-            get
-            {
-                object value;
-                return Parameters != null && Parameters.TryGetValue(key, out value) ? value : null;
-            }
+            get { return Find(Parameters, key); }
+        }
+
+        // the parameter under that key, null when absent (responses read theirs the same way)
+        internal static object Find(Dictionary<byte, object> parameters, byte key)
+        {
+            object value;
+            return parameters != null && parameters.TryGetValue(key, out value) ? value : null;
         }
     }
 
