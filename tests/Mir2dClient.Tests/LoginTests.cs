@@ -51,7 +51,6 @@ namespace Mir2dClient.Tests
                 Assert.Equal("test", GameObject.Find("userName").GetComponent<InputField>().text);
                 Assert.Equal("123456", GameObject.Find("userPwd").GetComponent<InputField>().text);
                 Assert.True(GameObject.Find("ToggleRemanberName").GetComponent<Toggle>().isOn);
-                GameSettings.isRemanberName = false;
             }
         }
 
@@ -90,7 +89,6 @@ namespace Mir2dClient.Tests
                 Assert.False(Game.isConnected);
                 s.Until(() => Game.isConnected);
                 Assert.NotSame(before, Game.peer);
-                GameSettings.serverIndex = 0;
             }
         }
 

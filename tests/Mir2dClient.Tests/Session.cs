@@ -27,7 +27,8 @@ namespace Mir2dClient.Tests
             Server.Start();
             Environment.SetEnvironmentVariable("M2_SERVER", "127.0.0.1:" + Server.Port);
             Host.Reset();
-            Host.Output = line => { };
+            typeof(GameSettings).TypeInitializer.Invoke(null, null); // a fresh start: the game's statics as declared
+            Host.Output = line => Assert.False(line.StartsWith("Exception:"), line);
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "Mir2dTests", Guid.NewGuid().ToString());
             GameLoginControl.IsCreateGame = false;
             Game.isConnected = false;

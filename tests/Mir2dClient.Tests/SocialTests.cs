@@ -56,6 +56,10 @@ namespace Mir2dClient.Tests
                 s.Do("click PanelJJCItemList/JJCItem(Clone)/btnPK");
                 s.Until(() => Session.Text("lblFightMessage") != string.Empty);
                 Assert.Equal(1, hum.JjcFightCount);
+                // the fight ends with 开始搜索新的怪物, then ContinueFight runs 2 s later: no map entered, no monster, it waits
+                s.Until(() => Session.Text("lblFightMessage") == "开始搜索新的怪物......");
+                s.Frames(0.2f);
+                Assert.Equal("开始搜索新的怪物......", Session.Text("lblFightMessage"));
             }
         }
 

@@ -16,12 +16,12 @@ public static class GameSettings
     public static HumData otherHumData;
     public static List<HumData> topLevelHumData;
     public static List<HumItems> humPackageList;
-    public static List<HumItems> humDressList;
-    public static List<HumItems> otherHumDressList;
+    public static List<HumItems> humDressList = new List<HumItems>();
+    public static List<HumItems> otherHumDressList = new List<HumItems>();
     public static List<HumItems> humStoreList;
     public static List<HumItems> shopItemsList;
     public static List<HumMagic> humSkillList;
-    public static List<MonsterInMap> monsterList;
+    public static List<MonsterInMap> monsterList = new List<MonsterInMap>();
     public static List<Map> mapList;
     public static string outMsg = string.Empty;
 
