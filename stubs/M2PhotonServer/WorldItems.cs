@@ -323,20 +323,20 @@ namespace M2PhotonServer
                 .ToList();
         }
 
-        /// <summary>Forges the weapon worn in slot 8 with one 黑铁 and one jewel; HumIdx -1 in the answer when it broke.</summary>
+        /// <summary>Forges the weapon worn in slot 8 with one 黑铁 and one jewel; HumIdx -1 in the answer when it broke, no answer when refused.</summary>
         public HumItems MakeItem(HumItems request)
         {
             HumItems weapon = Mine(request);
             HumData hum = FindHum(request.HumIdx);
             if (weapon == null || hum == null || weapon.StoreWhere != 8)
             {
-                return request;
+                return null;
             }
             List<HumItems> package = Package(hum.nIdx);
             int cost = 100000 * (weapon.MakeCount + 1);
             if (hum.nGold < cost || !package.Any(i => i.Items.Name == "黑铁") || !package.Any(IsJewel))
             {
-                return weapon;
+                return null;
             }
             hum.nGold -= cost;
             TakeItems(hum.nIdx, i => i.Items.Name == "黑铁", 1);

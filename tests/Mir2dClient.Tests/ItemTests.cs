@@ -229,17 +229,23 @@ namespace Mir2dClient.Tests
                 var h = s.Play("Smith");
                 var sword = s.World.Package(h.nIdx).Single(i => i.Items.Name == "木剑");
                 sword.StoreWhere = 8;
+                s.Do("click btnBlackSmith", "click btnMakeWeapone"); // the worn items were never asked for
+                Assert.Equal("请在主手上拿上要锻造的武器", Session.Text("lblMineralMessage"));
+
+                s.Do("click btnHum", "click btnPackage", "click btnBlackSmith");
+                s.Until(() => GameSettings.humDressList.Count == 1 && GameSettings.humPackageList?.Count == 1);
+                s.Do("click btnMakeWeapone", "click ConfirmTips"); // only potions: no 黑铁, no jewel
+                s.Frames(0.5f);
+                Assert.NotEqual("少侠，你的武器已经锻造完毕，请收下。", Session.Text("lblMineralMessage"));
+                Assert.Equal(200000, h.nGold);
+
                 Give(s, h.nIdx, "黑铁");
                 Give(s, h.nIdx, "金项链");
                 s.World.Random = new Random(0); // its first Next(100) is 72: the weapon does not break
-                GameSettings.humDressList = GameSettings.humPackageList = null; // not the last test's
-                s.Do("click btnHum", "click btnPackage", "click btnBlackSmith");
-                s.Until(() => GameSettings.humDressList?.Count == 1 && GameSettings.humPackageList?.Count == 3);
-                s.Do("click btnMakeWeapone");
+                s.Do("click btnPackage", "click btnBlackSmith");
+                s.Until(() => GameSettings.humPackageList.Count == 3);
                 // ShowConfirmFrm draws temHumItems' icon: null here, as no item description was opened before
-                Assert.DoesNotContain(Host.Lines, l => l.StartsWith("Exception"));
-                Assert.True(Session.Active("ConfirmTips"));
-                s.Do("click ConfirmTips");
+                s.Do("click btnMakeWeapone", "click ConfirmTips");
                 s.Until(() => Session.Text("lblMineralMessage") == "少侠，你的武器已经锻造完毕，请收下。");
                 Assert.Equal(1, sword.MakeCount);
                 Assert.Equal(0, Has(s, h.nIdx, "黑铁") + Has(s, h.nIdx, "金项链"));

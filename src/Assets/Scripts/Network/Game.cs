@@ -235,16 +235,16 @@ public class Game : MonoBehaviour, IPhotonPeerListener
         EventDispatcher.Instance().DispatchEvent(eventName, value);
     }
 
-    private static T Decode<T>(object value) where T : class, new()
+    private static T Decode<T>(object value) where T : class
     {
         byte[] bytes = value as byte[];
         if (bytes == null)
         {
-            return new T();
+            return null;
         }
         using (MemoryStream stream = new MemoryStream(bytes))
         {
-            return Serializer.Deserialize<T>(stream) ?? new T();
+            return Serializer.Deserialize<T>(stream);
         }
     }
 }
