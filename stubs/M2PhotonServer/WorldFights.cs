@@ -75,7 +75,7 @@ namespace M2PhotonServer
             HumData hum = FindHum(request.HumName);
             Tower floor = Towers.FirstOrDefault(t => t.Id == request.Id) ?? Towers.Last();
             Monster monster = floor == null ? null : Monsters.FirstOrDefault(m => m.Name == floor.MonsterName);
-            if (hum == null || monster == null || hum.TowerFightCount <= 0 || hum.TotalFightCount <= 0)
+            if (hum == null || monster == null || hum.TowerFightCount <= 0)
             {
                 return new List<FightMessage>();
             }

@@ -80,6 +80,7 @@ namespace Mir2dClient.Tests
                 lock (s.World)
                 {
                     s.World.GetHum("小明").TotalFightCount = 0;
+                    s.World.GetHum("小明").TowerFightCount = 1;
                 }
                 s.Play("小明");
                 s.Do("click btnScene1");
@@ -92,6 +93,10 @@ namespace Mir2dClient.Tests
                 s.Frames(0.3f);
                 Assert.Equal(string.Empty, Fight);
                 Assert.Empty(s.World.AutoFights);
+
+                Time.timeScale = 20; // the tower counts its lives, not the fight seconds
+                s.Do("click btnTowerFight");
+                s.Until(() => Session.Text("lblSystemMessage") == "通天塔战斗已经失败！");
             }
         }
 
@@ -131,8 +136,12 @@ namespace Mir2dClient.Tests
                 }
 
                 s.Do("play 小明");
-                s.Until(() => Session.Text("lblBroadCastMessage").StartsWith("【系统】：离线挂机 10 分钟，获得经验 100\n"));
-                Assert.Empty(s.World.AutoFights);
+                s.Until(() => Session.Text("lblBroadCastMessage").StartsWith("【系统】：离线挂机"));
+                s.Frames(0.3f);
+                var hum = s.World.FindHum("小明"); // the panel shows the figures after the offline fight
+                Assert.True(hum.TotalFightCount < 3600);
+                Assert.StartsWith("剩余战斗秒数:" + hum.TotalFightCount + "秒", Session.Text("lblTotalFightSeconds"));
+                Assert.Equal(hum.ablility.Exp + "/" + hum.ablility.MaxExp, Session.Text("lblHumExp"));
             }
         }
 

@@ -100,8 +100,8 @@ public partial class GameMainControl : MonoBehaviour
         EventDispatcher.Instance().RegistEventListener("OnGetAutoFightResultEventCallback", OnGetAutoFightResultEventCallback);
         EventDispatcher.Instance().RegistEventListener("OnOnGetBroadCastMassageCallback", OnOnGetBroadCastMassageCallback);
 
-        FreshHumData();
         GetAutoFightResult();
+        FreshHumData();
         ShowSystemMessage();
     }
 }
