@@ -250,7 +250,7 @@ namespace Mir2dClient.Tests
                 Assert.Equal(1, sword.MakeCount);
                 Assert.Equal(0, Has(s, h.nIdx, "黑铁") + Has(s, h.nIdx, "金项链"));
 
-                s.Until(() => Session.Text("lblGoldNum") == "100000");
+                s.Until(() => Session.Text("lblGoldNum") == "100000" && GameSettings.humDressList.Single().MakeCount == 1);
                 s.Do("click btnMakeWeapone");
                 Assert.Equal("你的金币不足", Session.Text("lblMineralMessage"));
 
