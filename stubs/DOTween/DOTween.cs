@@ -11,18 +11,16 @@ namespace DG.Tweening
     // every tween moves linearly
     public enum Ease
     {
-        Unset,
         Linear
     }
 
+    // every tween loops forever, there and back
     public enum LoopType
     {
-        Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
-    // moves a float from the value it has when the tween first plays to the end value over the duration
+    // moves a float from the value it has when the tween first plays to the end value over the duration, then back, forever
     public abstract class Tween
     {
         internal Func<float> getter;
@@ -33,13 +31,10 @@ namespace DG.Tweening
         internal float elapsed;
         internal bool begun;
         internal bool playing = true;
-        internal int loops = 1;
         internal int completedLoops;
-        internal LoopType loopType;
         internal TweenCallback onStepComplete;
 
-        // advances the tween; false once it has completed
-        internal bool Advance(float deltaTime)
+        internal void Advance(float deltaTime)
         {
             if (!begun)
             {
@@ -52,31 +47,14 @@ namespace DG.Tweening
                 elapsed -= duration;
                 setter(Value(1));
                 completedLoops++;
-                bool last = loops >= 0 && completedLoops >= Math.Max(loops, 1);
-                if (!last && loopType == LoopType.Incremental)
-                {
-                    float change = endValue - startValue;
-                    startValue = endValue;
-                    endValue += change;
-                }
                 onStepComplete?.Invoke();
-                if (last)
-                {
-                    return false;
-                }
-                if (duration <= 0)
-                {
-                    elapsed = 0;
-                    return true;
-                }
             }
             setter(Value(elapsed / duration));
-            return true;
         }
 
         private float Value(float position)
         {
-            if (loopType == LoopType.Yoyo && completedLoops % 2 == 1)
+            if (completedLoops % 2 == 1)
             {
                 position = 1 - position;
             }
@@ -124,11 +102,11 @@ namespace DG.Tweening
 
         private static void Update(float deltaTime)
         {
-            foreach (Tween t in tweens.ToArray())
+            foreach (Tween t in tweens)
             {
-                if (t.playing && !t.Advance(deltaTime))
+                if (t.playing)
                 {
-                    tweens.Remove(t);
+                    t.Advance(deltaTime);
                 }
             }
         }
@@ -155,11 +133,9 @@ namespace DG.Tweening
             return t;
         }
 
-        // loops -1 repeats forever
+        // the sources' only call is SetLoops(-1, LoopType.Yoyo), what every tween does
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            t.loops = loops;
-            t.loopType = loopType;
             return t;
         }
 

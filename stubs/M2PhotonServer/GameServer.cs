@@ -50,18 +50,13 @@ namespace M2PhotonServer
 
         public int Port { get; private set; }
 
-        /// <summary>Listens on host:port (port 0 picks a free one) and serves each client on its own thread.</summary>
+        /// <summary>Listens on ip:port (port 0 picks a free one) and serves each client on its own thread.</summary>
         public void Start(string hostPort = "127.0.0.1:0")
         {
             int colon = hostPort.LastIndexOf(':');
             string host = colon < 0 ? hostPort : hostPort.Substring(0, colon);
             int port = colon < 0 ? 5055 : int.Parse(hostPort.Substring(colon + 1));
-            IPAddress address;
-            if (!IPAddress.TryParse(host, out address))
-            {
-                address = Dns.GetHostAddresses(host)[0];
-            }
-            listener = new TcpListener(address, port);
+            listener = new TcpListener(IPAddress.Parse(host), port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Thread accept = new Thread(AcceptClients);

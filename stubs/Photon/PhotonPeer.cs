@@ -12,25 +12,19 @@ namespace ExitGames.Client.Photon
 {
     public enum ConnectionProtocol : byte
     {
-        Udp = 0,
         Tcp = 1
     }
 
     public enum DebugLevel : byte
     {
-        OFF = 0,
-        ERROR = 1,
-        WARNING = 2,
-        INFO = 3,
-        ALL = 5
+        ERROR = 1
     }
 
     public enum StatusCode
     {
         ExceptionOnConnect = 1023,
         Connect = 1024,
-        Disconnect = 1025,
-        Exception = 1026
+        Disconnect = 1025
     }
 
     public interface IPhotonPeerListener

@@ -121,13 +121,10 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
         OSXPlayer,
         WindowsPlayer,
         WindowsWebPlayer,
         WindowsEditor,
-        IPhonePlayer,
-        Android,
         LinuxPlayer
     }
 
@@ -141,7 +138,7 @@ namespace UnityEngine
 
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "Mir2dClient", "persistent");
 
-        public static string streamingAssetsPath { get; set; } = Path.Combine(Path.GetTempPath(), "Mir2dClient", "StreamingAssets");
+        public static string streamingAssetsPath { get; } = Path.Combine(Path.GetTempPath(), "Mir2dClient", "StreamingAssets");
 
         public static void OpenURL(string url)
         {
@@ -193,8 +190,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     public static class Cursor

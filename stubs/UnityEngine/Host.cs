@@ -50,14 +50,14 @@ namespace UnityEngine
                 if (!b.started && Runs(b))
                 {
                     b.started = true;
-                    Call(b, "Start", true);
+                    Call(b, "Start");
                 }
             }
             foreach (MonoBehaviour b in Behaviours())
             {
                 if (b.started && Runs(b))
                 {
-                    Call(b, "Update", true);
+                    Call(b, "Update");
                 }
             }
             foreach (MonoBehaviour b in Behaviours())
@@ -166,12 +166,7 @@ namespace UnityEngine
 
         public static void RaiseApplicationQuit()
         {
-            Raise("OnApplicationQuit", true);
-        }
-
-        public static void RaiseApplicationFocus(bool hasFocus = true)
-        {
-            Raise("OnApplicationFocus", hasFocus);
+            Raise("OnApplicationQuit");
         }
 
         internal static void Print(string line)
@@ -344,7 +339,7 @@ namespace UnityEngine
             if (component is MonoBehaviour behaviour && !behaviour.awoken)
             {
                 behaviour.awoken = true;
-                Call(behaviour, "Awake", true);
+                Call(behaviour, "Awake");
             }
         }
 
@@ -371,13 +366,13 @@ namespace UnityEngine
             coroutine.resumeTime = wait == null ? Time.time : Time.time + wait.seconds;
         }
 
-        private static void Raise(string message, bool argument)
+        private static void Raise(string message)
         {
             foreach (MonoBehaviour b in Behaviours())
             {
                 if (b.gameObject.activeInHierarchy)
                 {
-                    Call(b, message, argument);
+                    Call(b, message);
                 }
             }
         }
@@ -397,8 +392,8 @@ namespace UnityEngine
             return !b.gameObject.destroyed && b.enabled && b.gameObject.activeInHierarchy && b.gameObject.components.Contains(b);
         }
 
-        // calls the named message (private or public, parameterless; OnApplicationFocus may take a bool); a script's exception is printed
-        private static void Call(MonoBehaviour b, string name, bool argument)
+        // calls the named message (private or public, parameterless); a script's exception is printed
+        private static void Call(MonoBehaviour b, string name)
         {
             MethodInfo method;
             if (!methods.TryGetValue((b.GetType(), name), out method))
@@ -406,10 +401,6 @@ namespace UnityEngine
                 for (Type t = b.GetType(); method == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     method = t.GetMethod(name, MethodFlags, null, Type.EmptyTypes, null);
-                    if (method == null && name == "OnApplicationFocus")
-                    {
-                        method = t.GetMethod(name, MethodFlags, null, new[] { typeof(bool) }, null);
-                    }
                 }
                 methods[(b.GetType(), name)] = method;
             }
@@ -419,7 +410,7 @@ namespace UnityEngine
             }
             try
             {
-                method.Invoke(b, method.GetParameters().Length == 0 ? null : new object[] { argument });
+                method.Invoke(b, null);
             }
             catch (TargetInvocationException e)
             {

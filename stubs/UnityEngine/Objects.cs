@@ -10,11 +10,6 @@ namespace UnityEngine
     {
         public virtual string name { get; set; }
 
-        public static Object Instantiate(Object original)
-        {
-            return Host.Clone(original);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Host.Clone(original);
@@ -46,11 +41,6 @@ namespace UnityEngine
                 go = go.transform.parent.gameObject;
             }
             go.dontDestroy = true;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
     }
 
@@ -241,11 +231,6 @@ namespace UnityEngine
             {
                 Host.roots.Add(gameObject);
             }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         // the named direct child; created as a child where there is none
