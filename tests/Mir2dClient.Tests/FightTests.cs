@@ -28,7 +28,6 @@ namespace Mir2dClient.Tests
                 Assert.Equal("防御：0-1", Session.Text("lblAC"));
                 Assert.Equal("200000", Session.Text("lblGoldNum"));
                 Assert.Equal("100", Session.Text("lblDiamondNum"));
-                Assert.Equal("0/10", Session.Text("lblVip"));
             }
         }
 

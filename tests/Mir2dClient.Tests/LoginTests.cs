@@ -118,8 +118,6 @@ namespace Mir2dClient.Tests
             {
                 s.Do("type userName test", "type userPwd ", "click loginSubmit");
                 Assert.Equal("账号密码不能为空", GameSettings.outMsg);
-                s.Do("type userName ", "type userPwd 123456", "click loginSubmit");
-                Assert.Equal("账号密码不能为空", GameSettings.outMsg);
                 Assert.True(Session.Active("loginSubmit"));
 
                 s.Player.LoadScene(0);

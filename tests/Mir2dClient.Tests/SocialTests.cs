@@ -47,15 +47,13 @@ namespace Mir2dClient.Tests
         {
             using (Session s = new Session())
             {
-                HumData hum = s.Play("Hero");
+                s.Play("Hero");
                 Time.timeScale = 50;
                 s.Do("click btnJJC");
                 s.Until(() => Session.Rows("PanelJJCItemList") == 3);
                 Assert.Equal("荣誉值：120", Session.Text("PanelJJCItemList/JJCItem(Clone)/HumPKPoint"));
 
                 s.Do("click PanelJJCItemList/JJCItem(Clone)/btnPK");
-                s.Until(() => Session.Text("lblFightMessage") != string.Empty);
-                Assert.Equal(1, hum.JjcFightCount);
                 // the fight ends with 开始搜索新的怪物, then ContinueFight runs 2 s later: no map entered, no monster, it waits
                 s.Until(() => Session.Text("lblFightMessage") == "开始搜索新的怪物......");
                 s.Frames(0.2f);

@@ -1,8 +1,8 @@
 namespace Components.Enumerations
 {
     /// <summary>
-    /// Photon operation codes shared by the client and the server; events reuse the code of their kind
-    /// (SpeakBroadCast: a broadcast message, CheckCDK: the user's account after a card is charged).
+    /// Photon操作码，客户端和服务器共用；事件沿用同类操作的代码
+    /// （SpeakBroadCast：广播消息，CheckCDK：充值卡充值后的用户账号）
     /// </summary>
     public enum OperationCode : byte
     {

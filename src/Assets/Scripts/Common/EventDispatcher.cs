@@ -17,7 +17,7 @@ public class EventBase
 }
 
 /// <summary>
-/// 事件分发：网络线程放入队列，主线程OnTick时分发
+/// 事件分发：收到的网络消息先放入队列，场景Update调用OnTick时分发
 /// </summary>
 public class EventDispatcher
 {
@@ -44,20 +44,13 @@ public class EventDispatcher
 
     public void DispatchEvent(string eventName, object eventValue)
     {
-        lock (events)
-        {
-            events.Enqueue(new EventBase(eventName, eventValue));
-        }
+        events.Enqueue(new EventBase(eventName, eventValue));
     }
 
     public void OnTick()
     {
-        EventBase[] ticks;
-        lock (events)
-        {
-            ticks = events.ToArray();
-            events.Clear();
-        }
+        EventBase[] ticks = events.ToArray();
+        events.Clear();
         foreach (EventBase eb in ticks)
         {
             Action<EventBase> callback;
