@@ -1,5 +1,5 @@
 // A stand-in for the game server "M2PhotonServer", not rebuilt: the console program. It listens on
-// 127.0.0.1:5055, or on the host:port given as its argument (port 0 picks a free one), until it is stopped.
+// 127.0.0.1:5055, or on the ip:port given as its argument (port 0 picks a free one), until it is stopped.
 using System;
 using System.Threading;
 
