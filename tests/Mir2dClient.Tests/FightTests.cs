@@ -124,7 +124,7 @@ namespace Mir2dClient.Tests
         {
             using (Session s = new Session())
             {
-                s.Play("小明");
+                var hum = s.Play("小明");
                 s.Do("click btnAutoFight");
                 Assert.True(Host.QuitRequested);
                 Assert.Contains("Quit", Host.Lines);
@@ -137,7 +137,7 @@ namespace Mir2dClient.Tests
                 s.Do("play 小明");
                 s.Until(() => Session.Text("lblBroadCastMessage").StartsWith("【系统】：离线挂机"));
                 s.Frames(0.3f);
-                var hum = s.World.FindHum("小明"); // the panel shows the figures after the offline fight
+                // the panel shows the figures after the offline fight
                 Assert.True(hum.TotalFightCount < 3600);
                 Assert.StartsWith("剩余战斗秒数:" + hum.TotalFightCount + "秒", Session.Text("lblTotalFightSeconds"));
                 Assert.Equal(hum.ablility.Exp + "/" + hum.ablility.MaxExp, Session.Text("lblHumExp"));
