@@ -1,8 +1,11 @@
 // Test helper: the server stand-in in-process, the player host's scenes on the engine stand-in, and waits.
 extern alias server;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using server::M2PhotonServer;
 using Mir2dClient.Logic;
 using Mir2dPlayer;
@@ -20,6 +23,12 @@ namespace Mir2dClient.Tests
         public readonly Player Player;
 
         /// <summary>
+        /// GameSettings' static fields as a new program has them, taken before the first test changes any.
+        /// </summary>
+        private static readonly Dictionary<FieldInfo, object> Declared = typeof(GameSettings)
+            .GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).ToDictionary(f => f, f => f.GetValue(null));
+
+        /// <summary>
         /// Starts the server, loads the login scene and waits for the version check.
         /// </summary>
         public Session()
@@ -27,13 +36,16 @@ namespace Mir2dClient.Tests
             Server.Start();
             Environment.SetEnvironmentVariable("M2_SERVER", "127.0.0.1:" + Server.Port);
             Host.Reset();
-            typeof(GameSettings).TypeInitializer.Invoke(null, null); // a fresh start: the game's statics as declared
+            EventDispatcher.Instance().OnTick(); // the last test's answers still queued reach its scene before its statics go
+            foreach (KeyValuePair<FieldInfo, object> field in Declared) // a fresh start; a list is a new empty one each time
+            {
+                field.Key.SetValue(null, field.Value is IList ? Activator.CreateInstance(field.Value.GetType()) : field.Value);
+            }
             Host.Output = line => Assert.False(line.StartsWith("Exception:"), line);
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "Mir2dTests", Guid.NewGuid().ToString());
             GameLoginControl.IsCreateGame = false;
             Game.isConnected = false;
             Game.hasReConnected = false;
-            EventDispatcher.Instance().OnTick();
             Player = new Player();
             Player.LoadScene(0);
             Until(() => Game.isConnected);
