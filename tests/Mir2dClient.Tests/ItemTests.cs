@@ -11,13 +11,14 @@ namespace Mir2dClient.Tests
 {
     public class ItemTests
     {
-        // Waits until the list shows a row holding that item, then clicks the row.
-        private static void Pick(Session s, string list, string item)
+        // Waits until the list shows a row holding that item, then clicks the row; returns the row's item.
+        private static HumItems Pick(Session s, string list, string item)
         {
             GameObject row = null;
             s.Until(() => (row = GameObject.Find(list).transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(
                 o => o.GetComponents<ItemClickCtrl>().Any(c => (c.sender as HumItems)?.Items.Name == item))) != null);
             Host.Click(row);
+            return (HumItems)row.GetComponent<ItemClickCtrl>().sender;
         }
 
         // How many of that item the character has on the server: in the package (0), a worn slot or the store (-1).
@@ -212,9 +213,13 @@ namespace Mir2dClient.Tests
                 s.Until(() => Session.Text("lblMineralMessage").StartsWith("你挖到了"));
                 Assert.Equal(1, Has(s, h.nIdx, Session.Text("lblMineralMessage").Substring(4)));
                 s.Until(() => Has(s, h.nIdx, "黑铁") + Has(s, h.nIdx, "金矿") >= 2);
+                Time.timeScale = 1;
+                s.Until(() => Session.Text("lblMineralMessage").StartsWith("你挖到了")); // the find is shown for 3 seconds
 
                 s.Do("call EndDigMineral");
+                Time.timeScale = 50;
                 s.Frames(0.5f);
+                Assert.Equal(string.Empty, Session.Text("lblMineralMessage"));
                 int found = Has(s, h.nIdx, "黑铁") + Has(s, h.nIdx, "金矿");
                 s.Frames(0.5f);
                 Assert.Equal(found, Has(s, h.nIdx, "黑铁") + Has(s, h.nIdx, "金矿"));
@@ -328,6 +333,7 @@ namespace Mir2dClient.Tests
             using (Session s = new Session())
             {
                 var h = s.Play("Power");
+                s.Do("call ShowPowerEquipPanel", "click btnPowerWeapone"); // no item chosen yet
                 var necklace = Give(s, h.nIdx, "金项链");
                 s.Do("click btnPackage");
                 Pick(s, "PanelPackageItemList", "金项链");
@@ -342,8 +348,11 @@ namespace Mir2dClient.Tests
                 h.nGameDiamond = 0;
                 s.Do("click btnPackage");
                 s.Until(() => Session.Text("lblDiamondNum") == "0");
-                s.Do("click btnPowerWeapone");
+                HumItems shown = Pick(s, "PanelPackageItemList", "金项链");
+                s.Do("click btnPowerEquipItem", "choose ddlPower 0", "click btnPowerWeapone");
                 Assert.Equal("你的元宝不够！", Session.Text("lblPowerEquipMessage"));
+                Assert.Equal(1, shown.MAC);
+                Assert.Equal(0, shown.DC);
             }
         }
     }

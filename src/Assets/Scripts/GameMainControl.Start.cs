@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Components.Entities;
 using SimpleFramework.Manager;
@@ -53,6 +54,7 @@ public partial class GameMainControl : MonoBehaviour
     private int MapIndex = 1;
     private int TowerId = 1;
     private Items mineral;
+    private IEnumerator digMineralMessage;
     private int NextSendTickCount = Environment.TickCount;
     private int SendIntervalMs = 100;
 

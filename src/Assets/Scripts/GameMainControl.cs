@@ -594,7 +594,10 @@ public partial class GameMainControl : MonoBehaviour
         lblMessage.text = string.Empty;
         isDigEnd = true;
 
-        StopCoroutine(ShowDigMineralMessage());
+        if (digMineralMessage != null)
+        {
+            StopCoroutine(digMineralMessage);
+        }
     }
 
     private void DigMineral()
@@ -609,8 +612,12 @@ public partial class GameMainControl : MonoBehaviour
     private void OnGetMineralEventCallback(EventBase eb)
     {
         mineral = eb.eventValue as Items;
-        StopCoroutine(ShowDigMineralMessage());
-        StartCoroutine(ShowDigMineralMessage());
+        if (digMineralMessage != null)
+        {
+            StopCoroutine(digMineralMessage);
+        }
+        digMineralMessage = ShowDigMineralMessage();
+        StartCoroutine(digMineralMessage);
     }
 
     IEnumerator ShowDigMineralMessage()
@@ -729,6 +736,7 @@ public partial class GameMainControl : MonoBehaviour
     public void ExitGame()
     {
         AutoFight();
+        Application.Quit();
     }
 
     public void AutoSellItem()

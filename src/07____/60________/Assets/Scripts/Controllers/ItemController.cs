@@ -395,11 +395,11 @@ public partial class GameMainControl : MonoBehaviour
 
         if (txtItemInSaleNum.text != string.Empty)
         {
-            num = Convert.ToInt32(txtItemInSaleNum.text.Trim());
+            int.TryParse(txtItemInSaleNum.text.Trim(), out num);
         }
         if (txtItemInSalePrice.text != string.Empty)
         {
-            price = Convert.ToInt32(txtItemInSalePrice.text.Trim());
+            int.TryParse(txtItemInSalePrice.text.Trim(), out price);
         }
         if (num < 1)
         {
@@ -791,10 +791,10 @@ public partial class GameMainControl : MonoBehaviour
 
             Text alertTxt = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
 
-            alertTxt.text = "强化需要花费" + (temHumItems.MakeCount + 1) + "元宝";
-
             if (temHumItems != null)
             {
+                alertTxt.text = "强化需要花费" + (temHumItems.MakeCount + 1) + "元宝";
+
                 Image imgItemIcon = GameObject.Find("imgPowerItem").GetComponent<Image>();
                 Sprite icon = null;
                 if (temHumItems.Items.Source >= 585)
@@ -818,6 +818,20 @@ public partial class GameMainControl : MonoBehaviour
     {
         Dropdown ddl = GameObject.Find("ddlPower").GetComponent<Dropdown>();
         Debug.Log("你选择了" + ddl.value);
+        if (temHumItems == null)
+        {
+            return;
+        }
+
+        Text alertTxt = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
+
+        int oldLuck = 0;
+        int newLuck = 0;
+        if (GameSettings.humData.nGameDiamond < (temHumItems.MakeCount + 1))
+        {
+            alertTxt.text = "你的元宝不够！";
+            return;
+        }
 
         temHumItems.AC = 0;
         temHumItems.DC = 0;
@@ -860,17 +874,6 @@ public partial class GameMainControl : MonoBehaviour
         {
             temHumItems.Luck = 1;
         }
-
-        Text alertTxt = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
-
-        int oldLuck = 0;
-        int newLuck = 0;
-        if (GameSettings.humData.nGameDiamond < (temHumItems.MakeCount + 1))
-        {
-            alertTxt.text = "你的元宝不够！";
-            return;
-        }
-
 
         ShowConfirmFrm(temHumItems, "你确认要强化<color=red>" + temHumItems.Items.Name + "</color>吗？", 4);
 

@@ -428,7 +428,10 @@ public partial class GameMainControl : MonoBehaviour
                     rt.sizeDelta = new Vector2((spItem.texture.width * 2), (spItem.texture.height * 2));
                 }
 
-                ConfirmFrm.gameObject.AddComponent(itemClickCtrl);
+                if (ConfirmFrm.GetComponent<ItemClickCtrl>() == null)
+                {
+                    ConfirmFrm.gameObject.AddComponent(itemClickCtrl);
+                }
                 ItemClickCtrl click = ConfirmFrm.GetComponent<ItemClickCtrl>();
                 if (click != null)
                 {
@@ -623,7 +626,10 @@ public partial class GameMainControl : MonoBehaviour
 
         if (gridItem != null)
         {
-            gridItem.AddComponent(itemClickCtrl);
+            if (gridItem.GetComponent<ItemClickCtrl>() == null)
+            {
+                gridItem.AddComponent(itemClickCtrl);
+            }
             ItemClickCtrl click = gridItem.GetComponent<ItemClickCtrl>();
             if (click != null)
             {

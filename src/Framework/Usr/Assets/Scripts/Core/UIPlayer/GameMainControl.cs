@@ -393,7 +393,7 @@ public partial class GameMainControl : MonoBehaviour
             panelItemDesc.SetActive(false);
             for (int i = 1; i < 14; i++)
             {
-                GameObject scene = GameObject.Find("btnScene1");
+                GameObject scene = GameObject.Find("btnScene" + i);
                 if (scene != null)
                 {
                     if (i == 1)
@@ -520,6 +520,8 @@ public partial class GameMainControl : MonoBehaviour
         }
         else
         {
+            GameSettings.humPackageList = new List<HumItems>();
+            GameSettings.humDressList = new List<HumItems>();
             ShowPackageItems();
             ShowDressItems(false);
             return;
