@@ -103,6 +103,11 @@ namespace UnityEngine
         {
             return (T)Host.Blank(typeof(T), name);
         }
+
+        // blank art holds nothing to release
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+        }
     }
 
     public static class Resources

@@ -43,6 +43,10 @@ public class Game : MonoBehaviour, IPhotonPeerListener
     private void Connect()
     {
         nextConnectTime = Time.time + ReConnectSeconds;
+        if (peer != null)
+        {
+            peer.Disconnect();
+        }
         peer = new PhotonPeer(this, ConnectionProtocol.Tcp);
         peer.Connect(AppConst.ServerAddress, AppConst.ServerName);
     }
@@ -82,7 +86,7 @@ public class Game : MonoBehaviour, IPhotonPeerListener
             wasConnected = true;
             SendMessage(Operations.CheckVersion(Version));
         }
-        else
+        else if (statusCode == StatusCode.Disconnect)
         {
             isConnected = false;
         }
