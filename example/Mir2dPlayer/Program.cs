@@ -40,20 +40,20 @@ namespace Mir2dPlayer
                 if (now >= waitUntil && lines.TryTake(out line))
                 {
                     Console.WriteLine("> " + line);
-                    if (line.StartsWith("wait "))
+                    try
                     {
-                        waitUntil = now + double.Parse(line.Substring(5));
-                    }
-                    else
-                    {
-                        try
+                        if (line.StartsWith("wait "))
+                        {
+                            waitUntil = now + double.Parse(line.Substring(5));
+                        }
+                        else
                         {
                             player.Execute(line);
                         }
-                        catch (Exception e)
-                        {
-                            Host.Output("Exception: " + (e.InnerException ?? e).Message);
-                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Host.Output("Exception: " + (e.InnerException ?? e).Message);
                     }
                 }
                 Thread.Sleep((int)(Player.FrameSeconds * 1000));
