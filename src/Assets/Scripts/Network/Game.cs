@@ -57,7 +57,6 @@ public class Game : MonoBehaviour, IPhotonPeerListener
     public void ReConnectedToServer()
     {
         isConnected = false;
-        peer.Disconnect();
         Connect();
     }
 
