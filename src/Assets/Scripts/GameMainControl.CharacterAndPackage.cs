@@ -553,18 +553,18 @@ public partial class GameMainControl : MonoBehaviour
     {
         if (isOther)
         {
-            GameObject GameCenter = GameObject.Find("imgOtherItem14");
-            if (GameCenter != null)
+            GameObject imgChiBang = GameObject.Find("imgOtherItem14");
+            if (imgChiBang != null)
             {
-                GameCenter.GetComponent<Image>().enabled = false;
+                imgChiBang.GetComponent<Image>().enabled = false;
             }
         }
         else
         {
-            GameObject GameCenter = GameObject.Find("imgItem14");
-            if (GameCenter != null)
+            GameObject imgChiBang = GameObject.Find("imgItem14");
+            if (imgChiBang != null)
             {
-                GameCenter.GetComponent<Image>().enabled = false;
+                imgChiBang.GetComponent<Image>().enabled = false;
             }
         }
 

@@ -151,12 +151,12 @@ public partial class GameMainControl : MonoBehaviour {
                     imgMP.enabled = GameSettings.humData.MPTime > DateTime.Now;
 
                     DateTime dtTime;
-                    int iht = (int)GameSettings.humData.TotalFightCount;
-                    if (iht < 0)
-                        iht = 0;
-                    lblTotalFightSeconds.text = "剩余战斗秒数:" + iht + "秒";
+                    int fightSeconds = (int)GameSettings.humData.TotalFightCount;
+                    if (fightSeconds < 0)
+                        fightSeconds = 0;
+                    lblTotalFightSeconds.text = "剩余战斗秒数:" + fightSeconds + "秒";
 
-                    var strFightInfo = "剩余战斗秒数:" + iht + "秒，";
+                    var strFightInfo = "剩余战斗秒数:" + fightSeconds + "秒，";
                     if (GameSettings.humData.DCTime >= DateTime.Now)
                         strFightInfo += "攻击力增效还剩" + (int)(GameSettings.humData.DCTime - DateTime.Now).TotalMinutes + "分钟,";
                     if (GameSettings.humData.MCTime >= DateTime.Now)

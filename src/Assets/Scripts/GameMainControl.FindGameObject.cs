@@ -25,40 +25,40 @@ public partial class GameMainControl : MonoBehaviour {
             GameObject otherHumDress = GameObject.Find("OtherDress" + idx);
             if (humDress != null)
             {
-                RectTransform rec1 = humDress.GetComponent<RectTransform>();
-                RectTransform rec11 = otherHumDress.GetComponent<RectTransform>();
+                RectTransform humDressRect = humDress.GetComponent<RectTransform>();
+                RectTransform otherHumDressRect = otherHumDress.GetComponent<RectTransform>();
                 if (idx!=11&& idx != 12 && idx!=9)
                 {
                     if (idx == 2 || idx==10)
                     {
-                        rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y - 50, 0);
-                        rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y - 50, 0);
+                        humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y - 50, 0);
+                        otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y - 50, 0);
                     }
                     else if (idx == 3|| idx == 5)
                     {
-                        rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y - 70, 0);
-                        rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y - 70, 0);
+                        humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y - 70, 0);
+                        otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y - 70, 0);
                     }
                     else if (idx == 6|| idx == 7)
                     {
-                        rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y - 90, 0);
-                        rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y - 90, 0);
+                        humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y - 90, 0);
+                        otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y - 90, 0);
                     }
                     else if (idx == 8||idx==13)
                     {
-                        rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y - 100, 0);
-                        rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y - 110, 0);
+                        humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y - 100, 0);
+                        otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y - 110, 0);
                     }
                     else
                     {
-                        rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y - 135, 0);
-                        rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y - 135, 0);
+                        humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y - 135, 0);
+                        otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y - 135, 0);
                     }
                 }
                 else
                 {
-                    rec1.localPosition = new Vector3(rec1.localPosition.x, rec1.localPosition.y + 25, 0);
-                    rec11.localPosition = new Vector3(rec11.localPosition.x, rec11.localPosition.y + 25, 0);
+                    humDressRect.localPosition = new Vector3(humDressRect.localPosition.x, humDressRect.localPosition.y + 25, 0);
+                    otherHumDressRect.localPosition = new Vector3(otherHumDressRect.localPosition.x, otherHumDressRect.localPosition.y + 25, 0);
                 }
             }
         }
@@ -89,9 +89,9 @@ public partial class GameMainControl : MonoBehaviour {
         lblTotalFightSeconds = GameObject.Find("lblTotalFightSeconds").GetComponent<Text>();
         if (AppConst.IsPhoneClient)
         {
-            RectTransform r = GameObject.Find("lblTotalFightSeconds").GetComponent<RectTransform>();
-            r.sizeDelta = new Vector2(Screen.width - 50, 60);
-            r.localPosition = new Vector3(r.localPosition.x, r.localPosition.y - 250, 0);
+            RectTransform rect = GameObject.Find("lblTotalFightSeconds").GetComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(Screen.width - 50, 60);
+            rect.localPosition = new Vector3(rect.localPosition.x, rect.localPosition.y - 250, 0);
         }
         lblDiamondNum = GameObject.Find("lblDiamondNum").GetComponent<Text>();
         lblOtherCharName = GameObject.Find("lblOtherCharName").GetComponent<Text>();
@@ -1018,22 +1018,22 @@ public partial class GameMainControl : MonoBehaviour {
         }
         if (panelTalkList != null && manager != null)
         {
-            string p = "PanelTalkList";
+            string parentName = "PanelTalkList";
             if (AppConst.IsPhoneClient)
             {
-                p = "PanelFight";
+                parentName = "PanelFight";
             }
-            GameObject tb = manager.CreateGameObjectOnParent("Talk", p);
-            if (tb != null)
+            GameObject talk = manager.CreateGameObjectOnParent("Talk", parentName);
+            if (talk != null)
             {
                 if (AppConst.IsPhoneClient)
                 {
-                    RectTransform recTalk = tb.GetComponent<RectTransform>();
+                    RectTransform recTalk = talk.GetComponent<RectTransform>();
                     recTalk.localPosition = new Vector3(recTalk.localPosition.x, recTalk.localPosition.y - 1420, 0);
                 }
-                Debug.Log("Create:" + tb);
-                Button submitButton = tb.transform.FindChild("btnTalkSubmit").gameObject.GetComponent<Button>();
-                InputField content = tb.transform.FindChild("txtTalkContent").gameObject.GetComponent<InputField>();
+                Debug.Log("Create:" + talk);
+                Button submitButton = talk.transform.FindChild("btnTalkSubmit").gameObject.GetComponent<Button>();
+                InputField content = talk.transform.FindChild("txtTalkContent").gameObject.GetComponent<InputField>();
                 if (submitButton != null && content != null)
                 {
                     submitButton.onClick.AddListener(delegate ()

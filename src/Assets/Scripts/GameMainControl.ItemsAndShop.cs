@@ -819,16 +819,16 @@ public partial class GameMainControl : MonoBehaviour
 
                         if (childItem.gameObject.name == "ImageItem")
                         {
-                            Sprite spItem1 = null;
+                            Sprite icon = null;
                             if (item.Items.Source >= 585)
                             {
-                                spItem1 = GetSpriteResources("Items" + item.Items.Source, "Items" + item.Items.Source);
+                                icon = GetSpriteResources("Items" + item.Items.Source, "Items" + item.Items.Source);
                             }
                             else
                             {
-                                spItem1 = GetSpriteResources(string.Empty + item.Items.Source, "Items");
+                                icon = GetSpriteResources(string.Empty + item.Items.Source, "Items");
                             }
-                            childItem.gameObject.GetComponentInChildren<Image>().sprite = spItem1;
+                            childItem.gameObject.GetComponentInChildren<Image>().sprite = icon;
                         }
                     }
                 }
@@ -945,10 +945,10 @@ public partial class GameMainControl : MonoBehaviour
     /// <param name="btnName"></param>
     private void HideButton(string btnName)
     {
-        GameObject btnBtn = GameObject.Find(btnName);
-        if (btnBtn != null)
+        GameObject button = GameObject.Find(btnName);
+        if (button != null)
         {
-            btnBtn.GetComponent<Button>().enabled = false;
+            button.GetComponent<Button>().enabled = false;
         }
     }
     /// <summary>
@@ -957,10 +957,10 @@ public partial class GameMainControl : MonoBehaviour
     /// <param name="btnName"></param>
     private void ShowButton(string btnName)
     {
-        GameObject btnBtn = GameObject.Find(btnName);
-        if (btnBtn != null)
+        GameObject button = GameObject.Find(btnName);
+        if (button != null)
         {
-            btnBtn.GetComponent<Button>().enabled = true;
+            button.GetComponent<Button>().enabled = true;
         }
     }
     /// <summary>

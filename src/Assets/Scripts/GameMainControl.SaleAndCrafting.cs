@@ -715,11 +715,11 @@ public partial class GameMainControl : MonoBehaviour
                 {
                     if (child.gameObject.name == "btnChangeLuckItem")
                     {
-                        Button rtButton = child.gameObject.GetComponent<Button>();
-                        rtButton.GetComponent<RectTransform>().transform.localScale = new Vector3(1, 1, 1);
+                        Button btnChangeLuckItem = child.gameObject.GetComponent<Button>();
+                        btnChangeLuckItem.GetComponent<RectTransform>().transform.localScale = new Vector3(1, 1, 1);
 
-                        rtButton.onClick.RemoveAllListeners();
-                        rtButton.onClick.AddListener(() =>
+                        btnChangeLuckItem.onClick.RemoveAllListeners();
+                        btnChangeLuckItem.onClick.AddListener(() =>
                         {
                             ChangeItemLuckToNewItem();
                         });
@@ -739,9 +739,9 @@ public partial class GameMainControl : MonoBehaviour
     {
         Text alertTxt = GameObject.Find("lblItemLuckAlertMessage").GetComponent<Text>();
 
-        bool CheckOldResult = (bool)eb.eventValue;
+        bool result = (bool)eb.eventValue;
 
-        if (CheckOldResult)
+        if (result)
         {
             alertTxt.text = "传承成功！";
 
@@ -749,8 +749,8 @@ public partial class GameMainControl : MonoBehaviour
             {
                 if (child.gameObject.name == "btnChangeLuckItem")
                 {
-                    Button rtButton = child.gameObject.GetComponent<Button>();
-                    rtButton.GetComponent<RectTransform>().transform.localScale = new Vector3(0, 1, 1);
+                    Button btnChangeLuckItem = child.gameObject.GetComponent<Button>();
+                    btnChangeLuckItem.GetComponent<RectTransform>().transform.localScale = new Vector3(0, 1, 1);
                     break;
                 }
             }

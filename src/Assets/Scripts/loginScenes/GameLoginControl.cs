@@ -1,4 +1,3 @@
-using Mir2dClient.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -205,8 +204,8 @@ namespace Mir2dClient.Logic
         {
             GameSettings.serverIndex = serverIndex;
             SetServerIp(serverIndex);
-            Game mcurrentGameMono = GameObject.Find("SocketClient(Clone)").GetComponent<Game>();
-            mcurrentGameMono.ReConnectedToServer();
+            Game game = GameObject.Find("SocketClient(Clone)").GetComponent<Game>();
+            game.ReConnectedToServer();
         }
 
         /// <summary>
