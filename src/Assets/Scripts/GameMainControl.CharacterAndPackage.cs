@@ -53,9 +53,6 @@ public partial class GameMainControl : MonoBehaviour
 
     private void ShowHumDataInfo()
     {
-        if ((panelHumData != null))
-        {
-        }
         lblCharName.text = GameSettings.sCharName;
         if (AppConst.IsPhoneClient)
         {
@@ -85,7 +82,7 @@ public partial class GameMainControl : MonoBehaviour
                     Resources.Load<Sprite>("VIPNum/" + "VipNum" + GetVipLevel(GameSettings.humData.nBindGold));
             }
             lblVip.text = GameSettings.humData.nBindGold + "/" + GetNextVipNum(GetVipLevel(GameSettings.humData.nBindGold));
-            if ((humBg != null))
+            if (humBg != null)
             {
                 if (AppConst.IsPhoneClient)
                 {
@@ -339,7 +336,7 @@ public partial class GameMainControl : MonoBehaviour
         isInshop = false;
         isInstore = false;
         isInSell = false;
-        if ((panelHumData != null))
+        if (panelHumData != null)
         {
             panelHumData.SetActive(true);
             panelItemDesc.SetActive(false);
@@ -359,7 +356,7 @@ public partial class GameMainControl : MonoBehaviour
 
     public void ShowFightUI()
     {
-        if ((panelFight != null))
+        if (panelFight != null)
         {
             panelHumData.SetActive(false);
             panelFight.SetActive(true);
@@ -729,7 +726,6 @@ public partial class GameMainControl : MonoBehaviour
             case 52:
             case 53:
             case 54:
-                JobTypeEnums job = (JobTypeEnums)GameSettings.humData.btJob;
                 if (humItems.Items.StdMode == 10 || humItems.Items.StdMode == 11)
                 {
                     if ( (humItems.Items.StdMode == 10 && GameSettings.humData.btSex) || (humItems.Items.StdMode == 11 && !GameSettings.humData.btSex)  )

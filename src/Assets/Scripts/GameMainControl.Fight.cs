@@ -203,7 +203,7 @@ public partial class GameMainControl : MonoBehaviour {
 
                     //玩家经验值
                     lblExp.text = GameSettings.humData.ablility.Exp + "/" + GameSettings.humData.ablility.MaxExp;
-                    SliderhumExp.value = Convert.ToSingle(100 * ((float)GameSettings.humData.ablility.Exp / (float)GameSettings.humData.ablility.MaxExp));
+                    SliderhumExp.value = 100 * ((float)GameSettings.humData.ablility.Exp / GameSettings.humData.ablility.MaxExp);
                 }
             }
             NextSendTickCount = Environment.TickCount + SendIntervalMs;

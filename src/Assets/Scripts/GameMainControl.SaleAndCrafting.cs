@@ -25,10 +25,6 @@ public partial class GameMainControl : MonoBehaviour
         }
         GetSalePageInfo(AppConst.PageIndex, SaleTotalCount);
 
-        RectTransform rt = saleRowRoot.GetComponent<RectTransform>();
-
-        float rowHeight = rt.sizeDelta.y;
-
         foreach (Transform child in saleRowRoot.transform)
         {
             Destroy(child.gameObject);
@@ -177,9 +173,7 @@ public partial class GameMainControl : MonoBehaviour
     /// <param name="sender"></param>
     private void DressitemClick_MouseEnterEvent(object sender)
     {
-        int dressbagindex;
-
-        dressbagindex = (int)sender;
+        int dressbagindex = (int)sender;
         ShowDressItemToolTips(dressbagindex.ToString());
     }
 
@@ -321,11 +315,6 @@ public partial class GameMainControl : MonoBehaviour
     }
     private void saleitemClick_ItemClickEvent(object sender, GameObject senderGameObject)
     {
-
-        if (senderGameObject != null)
-        {
-
-        }
 
         if (sender != null)
         {
@@ -510,7 +499,7 @@ public partial class GameMainControl : MonoBehaviour
 
     public void SaleItem()
     {
-        isInSale = isInSale ? false : true;
+        isInSale = !isInSale;
 
         isInSell = false;
 
@@ -646,7 +635,7 @@ public partial class GameMainControl : MonoBehaviour
     public void ChangeLuckItem()
     {
 
-        isInChangeLuck = isInChangeLuck ? false : true;
+        isInChangeLuck = !isInChangeLuck;
 
         isInSell = false;
         isInSale = false;
@@ -669,8 +658,6 @@ public partial class GameMainControl : MonoBehaviour
     {
         Text alertTxt = GameObject.Find("lblItemLuckAlertMessage").GetComponent<Text>();
 
-        int oldLuck = 0;
-        int newLuck = 0;
         if (GameSettings.humData.nGameDiamond < 50)
         {
             alertTxt.text = "传承需要50元宝";
@@ -764,7 +751,7 @@ public partial class GameMainControl : MonoBehaviour
 
     public void ShowPowerEquipCursor()
     {
-        isInPowerEquip = isInPowerEquip ? false : true;
+        isInPowerEquip = !isInPowerEquip;
 
         isInSell = false;
         isInSale = false;
@@ -825,8 +812,6 @@ public partial class GameMainControl : MonoBehaviour
 
         Text alertTxt = GameObject.Find("lblPowerEquipMessage").GetComponent<Text>();
 
-        int oldLuck = 0;
-        int newLuck = 0;
         if (GameSettings.humData.nGameDiamond < (temHumItems.MakeCount + 1))
         {
             alertTxt.text = "你的元宝不够！";

@@ -27,8 +27,6 @@ public partial class GameMainControl : MonoBehaviour
         Debug.Log("获取排行榜数据");
 
         GameObject item = GameObject.Find("PanelTopLevelItemList");
-        float height = item.GetComponent<RectTransform>().sizeDelta.y;
-
         foreach (Transform child in item.transform)
         {
             Destroy(child.gameObject);
@@ -38,7 +36,7 @@ public partial class GameMainControl : MonoBehaviour
         {
             foreach (HumData data in GameSettings.topLevelHumData)
             {
-                GameObject items = GameObject.Instantiate(JJCItemSources) as GameObject;
+                GameObject items = GameObject.Instantiate(JJCItemSources);
                 items.transform.parent = item.transform;
                 RectTransform rectTransform = items.GetComponent<RectTransform>();
                 rectTransform.transform.localScale = new Vector3(1, 1, 1);
@@ -265,8 +263,6 @@ public partial class GameMainControl : MonoBehaviour
         Debug.Log("获取技能数据");
 
         GameObject item = GameObject.Find("PanelSkillItemList");
-        float height = item.GetComponent<RectTransform>().sizeDelta.y;
-
         foreach (Transform child in item.transform)
         {
             Destroy(child.gameObject);
@@ -276,7 +272,7 @@ public partial class GameMainControl : MonoBehaviour
         {
             foreach (HumMagic data in GameSettings.humSkillList)
             {
-                GameObject items = GameObject.Instantiate(skillItemSources) as GameObject;
+                GameObject items = GameObject.Instantiate(skillItemSources);
                 items.transform.parent = item.transform;
                 RectTransform rectTransform = items.GetComponent<RectTransform>();
                 rectTransform.transform.localScale = new Vector3(1, 1, 1);
@@ -318,7 +314,7 @@ public partial class GameMainControl : MonoBehaviour
                     }
                     if (child.gameObject.name == "Toggle")
                     {
-                        child.gameObject.GetComponent<Toggle>().isOn = data.IsInUse == 1 ? true : false;
+                        child.gameObject.GetComponent<Toggle>().isOn = data.IsInUse == 1;
                         child.gameObject.AddComponent<ItemClickCtrl>();
                         ItemClickCtrl itemClickCtrl = child.gameObject.GetComponent<ItemClickCtrl>();
                         itemClickCtrl.sender = data;
@@ -403,8 +399,6 @@ public partial class GameMainControl : MonoBehaviour
             return;
         }
 
-        float height = item.GetComponent<RectTransform>().sizeDelta.y;
-
         foreach (Transform child in item.transform)
         {
             Destroy(child.gameObject);
@@ -414,7 +408,7 @@ public partial class GameMainControl : MonoBehaviour
         {
             foreach (HumData data in GameSettings.topLevelHumData)
             {
-                GameObject items = GameObject.Instantiate(JJCItemSources) as GameObject;
+                GameObject items = GameObject.Instantiate(JJCItemSources);
                 items.transform.parent = item.transform;
                 RectTransform rectTransform = items.GetComponent<RectTransform>();
                 rectTransform.transform.localScale = new Vector3(1, 1, 1);

@@ -15,7 +15,7 @@ namespace SimpleFramework.Manager
             {
                 return null;
             }
-            GameObject go = Instantiate(prefab) as GameObject;
+            GameObject go = Instantiate(prefab);
             go.name = prefabName;
             go.transform.SetParent(parent.transform);
             return go;
