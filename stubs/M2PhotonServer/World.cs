@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Components.Entities;
+using Components.Enumerations;
 
 namespace M2PhotonServer
 {
@@ -143,8 +144,8 @@ namespace M2PhotonServer
             int[] levels = { 1, 2, 3, 5, 7, 9, 11, 13, 15, 17, 20, 23, 26, 29, 32, 36, 40, 45 };
             for (int i = 0; i < names.Length; i++)
             {
-                int l = levels[i];
-                Monsters.Add(new Monster { Idx = i + 1, Name = names[i], Lvl = l, HP = l * 10 + 5, AC = l / 4, MAC = l / 5, DC = l / 3 + 1, DCMAX = l / 2 + 2, Exp = l * 12 + 5 });
+                int level = levels[i];
+                Monsters.Add(new Monster { Idx = i + 1, Name = names[i], Lvl = level, HP = level * 10 + 5, AC = level / 4, MAC = level / 5, DC = level / 3 + 1, DCMAX = level / 2 + 2, Exp = level * 12 + 5 });
             }
             for (int map = 1; map <= 14; map++)
             {
@@ -288,20 +289,20 @@ namespace M2PhotonServer
         public void Refresh(HumData hum)
         {
             Ability a = hum.ablility;
-            int l = a.Level;
-            int job = hum.btJob;
+            int level = a.Level;
+            JobTypeEnums job = (JobTypeEnums)hum.btJob;
             DateTime now = DateTime.Now;
-            a.MaxExp = l * 100;
-            a.AC = l / 6;
-            a.MaxAc = l / 3 + 1 + (hum.ACTime > now ? hum.AddAC : 0);
-            a.MAC = l / 8;
-            a.MaxMac = l / 4 + 1 + (hum.MACTime > now ? hum.AddMAC : 0);
-            a.DC = job == 0 ? l / 5 + 1 : 0;
-            a.MaxDc = (job == 0 ? l / 2 + 2 : 1) + (hum.DCTime > now ? hum.AddDC : 0);
-            a.MC = job == 1 ? l / 5 + 1 : 0;
-            a.MaxMc = (job == 1 ? l / 2 + 3 : 0) + (hum.MCTime > now ? hum.AddMc : 0);
-            a.SC = job == 2 ? l / 5 + 1 : 0;
-            a.MaxSc = (job == 2 ? l / 2 + 2 : 0) + (hum.SCTime > now ? hum.AddSc : 0);
+            a.MaxExp = level * 100;
+            a.AC = level / 6;
+            a.MaxAc = level / 3 + 1 + (hum.ACTime > now ? hum.AddAC : 0);
+            a.MAC = level / 8;
+            a.MaxMac = level / 4 + 1 + (hum.MACTime > now ? hum.AddMAC : 0);
+            a.DC = job == JobTypeEnums.Warrior ? level / 5 + 1 : 0;
+            a.MaxDc = (job == JobTypeEnums.Warrior ? level / 2 + 2 : 1) + (hum.DCTime > now ? hum.AddDC : 0);
+            a.MC = job == JobTypeEnums.Wizard ? level / 5 + 1 : 0;
+            a.MaxMc = (job == JobTypeEnums.Wizard ? level / 2 + 3 : 0) + (hum.MCTime > now ? hum.AddMc : 0);
+            a.SC = job == JobTypeEnums.Taos ? level / 5 + 1 : 0;
+            a.MaxSc = (job == JobTypeEnums.Taos ? level / 2 + 2 : 0) + (hum.SCTime > now ? hum.AddSc : 0);
             foreach (HumItems worn in Worn(hum.nIdx))
             {
                 Items kind = worn.Items;
@@ -321,13 +322,13 @@ namespace M2PhotonServer
         public int Life(HumData hum)
         {
             int bonus = Worn(hum.nIdx).Sum(i => i.HP) * 10 + (hum.HPTime > DateTime.Now ? hum.AddHP : 0);
-            return 30 + hum.ablility.Level * (hum.btJob == 0 ? 15 : 10) + bonus;
+            return 30 + hum.ablility.Level * (hum.btJob == (int)JobTypeEnums.Warrior ? 15 : 10) + bonus;
         }
 
         public int Mana(HumData hum)
         {
             int bonus = Worn(hum.nIdx).Sum(i => i.MP) * 10 + (hum.MPTime > DateTime.Now ? hum.AddMP : 0);
-            return 10 + hum.ablility.Level * (hum.btJob == 1 ? 12 : 6) + bonus;
+            return 10 + hum.ablility.Level * (hum.btJob == (int)JobTypeEnums.Wizard ? 12 : 6) + bonus;
         }
 
         /// <summary>Adds experience; true when the character went up a level.</summary>

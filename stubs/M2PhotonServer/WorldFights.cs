@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Components.Entities;
+using Components.Enumerations;
 
 namespace M2PhotonServer
 {
@@ -102,8 +103,8 @@ namespace M2PhotonServer
             Refresh(hum);
             Ability a = hum.ablility;
             Fighter fighter = new Fighter { Name = hum.sChrName, Life = Life(hum), Mp = Mana(hum), MinDefence = a.AC, MaxDefence = a.MaxAc };
-            fighter.MinAttack = hum.btJob == 1 ? a.MC : hum.btJob == 2 ? a.SC : a.DC;
-            fighter.MaxAttack = hum.btJob == 1 ? a.MaxMc : hum.btJob == 2 ? a.MaxSc : a.MaxDc;
+            fighter.MinAttack = hum.btJob == (int)JobTypeEnums.Wizard ? a.MC : hum.btJob == (int)JobTypeEnums.Taos ? a.SC : a.DC;
+            fighter.MaxAttack = hum.btJob == (int)JobTypeEnums.Wizard ? a.MaxMc : hum.btJob == (int)JobTypeEnums.Taos ? a.MaxSc : a.MaxDc;
             fighter.Skill = HumMagics.Where(m => m.HumIdx == hum.nIdx && m.IsInUse == 1).Select(m => m.MagicInfo).FirstOrDefault();
             return fighter;
         }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Text;
 using Components.Entities;
+using Components.Enumerations;
 
 public partial class GameMainControl : MonoBehaviour {
     
@@ -182,7 +183,7 @@ public partial class GameMainControl : MonoBehaviour {
                     lblTotalFightSeconds.text = strFightInfo;
 
 
-                    if (GameSettings.humData.btJob == 2) {
+                    if (GameSettings.humData.btJob == (int)JobTypeEnums.Taos) {
                         lblPetLife.text = PetLife + "/" + PetHp;
                         SliderPetHp.value = 100 * (PetLife / PetHp);
                     } else {

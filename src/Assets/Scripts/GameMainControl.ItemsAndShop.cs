@@ -1,4 +1,5 @@
 using Components.Entities;
+using Components.Enumerations;
 using SimpleFramework.Manager;
 using System;
 using System.Collections.Generic;
@@ -201,15 +202,15 @@ public partial class GameMainControl : MonoBehaviour
         //职业
         if (item.Items.StdMode == 4)
         {
-            if (item.Items.Shape == 0)
+            if (item.Items.Shape == (int)JobTypeEnums.Warrior)
             {
                 tips += "<color=red>职业：战士</color>\n";
             }
-            else if (item.Items.Shape == 1)
+            else if (item.Items.Shape == (int)JobTypeEnums.Wizard)
             {
                 tips += "<color=red>职业：法师</color>\n";
             }
-            else if (item.Items.Shape == 2)
+            else if (item.Items.Shape == (int)JobTypeEnums.Taos)
             {
                 tips += "<color=red>职业：道士</color>\n";
             }

@@ -150,7 +150,7 @@ public partial class GameMainControl : MonoBehaviour
         lblOtherAC.text = "防御：" + other.ablility.AC + "-" + other.ablility.MaxAc;
         lblOtherMC.text = "魔防：" + other.ablility.MAC + "-" + other.ablility.MaxMac;
 
-        if (other.btJob == 0)
+        if (other.btJob == (int)JobTypeEnums.Warrior)
         {
             if (other.btSex)
             {
@@ -161,7 +161,7 @@ public partial class GameMainControl : MonoBehaviour
                 otherhumBg.GetComponent<Image>().sprite = humBgTexture2;
             }
         }
-        else if (other.btJob == 1)
+        else if (other.btJob == (int)JobTypeEnums.Wizard)
         {
             if (other.btSex)
             {
@@ -172,7 +172,7 @@ public partial class GameMainControl : MonoBehaviour
                 otherhumBg.GetComponent<Image>().sprite = humBgTexture4;
             }
         }
-        else if (other.btJob == 2)
+        else if (other.btJob == (int)JobTypeEnums.Taos)
         {
             if (other.btSex)
             {
