@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ProtoBuf;
-using Components.Entities;
 namespace Components.Entities
 {
     [ProtoContract]
